@@ -217,7 +217,7 @@ public class MrLevelItem : MonoBehaviour
         this.selectImg.enabled = true;
 
         MrGameController.currentLevelId = levelId;
-        MrGameController.mrSave.currentLevelId = levelId;
+        MrGameController.mrSave.greCurrentLevelId = levelId;
         MrUIManager.Instance.mrMainPanel.mrGrenadeListPanel.selectImg = this.selectImg;
         MrGameController.isStart = false;
         MrGameController.Instance.LoadGrenadeLevelById(levelId);

@@ -12,6 +12,12 @@ namespace VELMENEX.APP
             tjApp.CallStatic("Quit");
         }
 
+        public static void ShowToast(string text)
+        {
+            AndroidJavaClass tjApp = new AndroidJavaClass("tj.APP.ExApi");
+            tjApp.CallStatic("ShowToast", text);
+        }
+
         public static string channel
         {
             get

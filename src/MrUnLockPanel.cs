@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 模式解锁面板：显示刚解锁的手雷或任务模式的图片。
+/// </summary>
+public class MrUnLockPanel : MonoBehaviour
+{
+    public Image grenadeImg;
+    public Image taskImg;
+    public Button closeBtn;
+
+    void Awake()
+    {
+        closeBtn.onClick.AddListener(CloseBtnClick);
+    }
+
+    public void UnLockGrenadeModel()
+    {
+        Display(true);
+    }
+
+    public void UnLockTaskModel()
+    {
+        Display(false);
+    }
+
+    void Display(bool isGrenade)
+    {
+        gameObject.SetActive(true);
+        grenadeImg.enabled = isGrenade;
+        taskImg.enabled = !isGrenade;
+    }
+
+    public void CloseBtnClick()
+    {
+        MrAudioManager.Instance.PlayNorAudioByName("AudioClip/UI");
+        gameObject.SetActive(false);
+    }
+}
