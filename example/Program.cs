@@ -103,7 +103,7 @@ public static class Program
     }
 
     /// <summary>
-    /// The screen: every active text, button and toggle with its path.
+    /// The screen: every active object's path, with its text, a locked button or a toggle's state.
     /// </summary>
     static void Show()
     {
@@ -112,11 +112,8 @@ public static class Program
             Text text = go.GetComponent<Text>();
             Button button = go.GetComponent<Button>();
             Toggle toggle = go.GetComponent<Toggle>();
-            if (text != null || button != null || toggle != null)
-            {
-                Console.WriteLine(Builder.PathOf(go) + (text != null ? ": " + text.text : "") + (button != null && !button.interactable ? " (locked)" : "")
-                    + (toggle != null ? (toggle.isOn ? " [on]" : " [off]") : ""));
-            }
+            Console.WriteLine(Builder.PathOf(go) + (text != null ? ": " + text.text : "") + (button != null && !button.interactable ? " (locked)" : "")
+                + (toggle != null ? (toggle.isOn ? " [on]" : " [off]") : ""));
         }
     }
 }
