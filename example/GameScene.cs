@@ -94,6 +94,9 @@ public static class GameScene
         {
             Builder.Child(skin.unLockTrans, "unLock" + i, typeof(RectTransform));
         }
+        // The unlock view's first child shows the price and the buy button.
+        skin.buyBtn.transform.SetParent(skin.unLockTrans.GetChild(0), false);
+        skin.priceTxt.transform.SetParent(skin.unLockTrans.GetChild(0), false);
         skin.scrollRect.content = skin.contentRect;
         skin.scrollRect.onValueChanged.AddListener(v => skin.ScrollValueChangeClick());
         skin.addBtn.onClick.AddListener(skin.AddCoinBtnClick);
@@ -116,7 +119,7 @@ public static class GameScene
         MrMainPanel main = Builder.Fill<MrMainPanel>(mainObj, shared);
         main.greListBtn.interactable = false;
         main.taskListBtn.interactable = false;
-        foreach (GameObject obj in new[] { main.grenadeStarObj, main.taskStarObj, main.grenadeNewObj, main.taskNewObj, main.stroyMode })
+        foreach (GameObject obj in new[] { main.grenadeStarObj, main.taskStarObj, main.grenadeNewObj, main.taskNewObj, main.stroyMode, main.oppoAdObjs1, main.oppoAdObjs2, main.channelPromos[0] })
         {
             obj.SetActive(false);
         }
@@ -162,5 +165,6 @@ public static class GameScene
         Builder.AddButton(result.tipPanel.transform, "tipBtn", result.TipBtnClick);
         Builder.AddButton(result.tipPanel.transform, "tipCloseBtn", result.CloseTipPanel);
         result.tipPanel.SetActive(false);
+        result.channelPromos[0].SetActive(false);
     }
 }

@@ -86,9 +86,13 @@ public static class Levels
         Body(enemy.transform, "body", Vector2.zero, new Vector2(0.6f, 0.6f)).tag = "Enemy";
     }
 
+    /// <summary>
+    /// A pressure button on its base; pressed, it slides 0.09 along the base.
+    /// </summary>
     static MrButton Button(Transform level, string name, Vector2 position, MrButton.ButtonType type, GameObject target)
     {
-        BoxCollider2D trigger = Builder.Child(level, name, position, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
+        Transform buttonBase = Builder.Child(level, name + "Base", position).transform;
+        BoxCollider2D trigger = Builder.Child(buttonBase, name, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
         trigger.isTrigger = true;
         trigger.size = new Vector2(0.4f, 0.4f);
         MrButton button = trigger.gameObject.AddComponent<MrButton>();

@@ -10,7 +10,7 @@ public class MrPlayer : MonoBehaviour
     public MrBullet bullet;
     public float bulletSpeed = 20;
 
-    Vector3 aimDir;
+    Vector3 aimPos;
     bool isBtnDown;
 
     void Update()
@@ -20,9 +20,9 @@ public class MrPlayer : MonoBehaviour
             // 从 UI 上开始的按下不瞄准
             if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject()) return;
             isBtnDown = true;
-            aimDir = Camera.main.ScreenToWorldPoint(Input.mousePosition) - handTrans.position;
-            aimDir.z = 0;
-            handTrans.eulerAngles = new Vector3(0, 0, Mathf.Atan2(aimDir.y, aimDir.x) * Mathf.Rad2Deg);
+            aimPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 handDir = aimPos - handTrans.position;
+            handTrans.eulerAngles = new Vector3(0, 0, Mathf.Atan2(handDir.y, handDir.x) * Mathf.Rad2Deg);
         }
         if (Input.GetMouseButtonUp(0) && isBtnDown)
         {
@@ -31,7 +31,8 @@ public class MrPlayer : MonoBehaviour
             {
                 MrBullet tempBullet = Instantiate(bullet, gunPointTrans.position, handTrans.rotation);
                 tempBullet.transform.parent = MrGameController.Instance.currentLevelObj.transform;
-                tempBullet.speed = (Vector2)aimDir.normalized * bulletSpeed;
+                // 子弹从枪口飞向指针
+                tempBullet.speed = ((Vector2)(aimPos - gunPointTrans.position)).normalized * bulletSpeed;
                 MrUIManager.Instance.mrGamePanel.UseBullet(tempBullet);
             }
         }

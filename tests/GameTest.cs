@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
-    static readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "shooter-tests-prefs.json");
+    static readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "shooter-tests-prefs-" + Environment.ProcessId + ".json");
 
     protected GameTest()
     {
@@ -45,6 +45,10 @@ public abstract class GameTest
 
     protected static string Text(string name) => Find(name).GetComponent<Text>().text;
 
+    protected static bool Shown(string name) => Find(name) != null;
+
+    protected static GameObject Level => MrGameController.Instance.currentLevelObj;
+
     /// <summary>
     /// Opens the normal list and starts level id from it, waiting out the chapter intro.
     /// </summary>
@@ -59,5 +63,24 @@ public abstract class GameTest
     protected static void Shoot(float x, float y, float seconds = 2)
     {
         Do($"mouse {x} {y} down", $"mouse {x} {y} up", $"wait {seconds}");
+    }
+
+    /// <summary>
+    /// Runs the commands and returns what they logged.
+    /// </summary>
+    protected static string Output(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Do(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
     }
 }
