@@ -66,16 +66,18 @@ public abstract class GameTest
     }
 
     /// <summary>
-    /// Runs the commands and returns what they logged.
+    /// Runs the commands, or the action, and returns what they logged.
     /// </summary>
-    protected static string Output(params string[] commands)
+    protected static string Output(params string[] commands) => Output(() => Do(commands));
+
+    protected static string Output(Action action)
     {
         TextWriter console = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
         try
         {
-            Do(commands);
+            action();
         }
         finally
         {

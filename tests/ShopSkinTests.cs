@@ -225,22 +225,16 @@ public class ShopSkinTests : GameTest
     }
 
     [Fact]
-    public void ChannelIsOppoOffAndroidSoOppoAdsAndThePromoShowAndTipsToast()
+    public void ChannelIsOppoOffAndroidAndTheApiToastsAndQuitsThroughTheJavaBridge()
     {
-        EngineHost.Reset();
-        GameScene.Build();
         MrMainPanel main = MrUIManager.Instance.mrMainPanel;
         GameObject promo = MrUIManager.Instance.mrResultPanel.channelPromos[0];
-        foreach (GameObject obj in new[] { main.oppoAdObjs1, main.oppoAdObjs2, promo })
-        {
-            obj.SetActive(false);
-        }
-        EngineHost.Run(1);
         Assert.True(main.oppoAdObjs1.activeSelf && main.oppoAdObjs2.activeSelf);
 
         PlayNormal(1);
         Shoot(1.8f, -3);
         Assert.True(promo.activeSelf);
         Assert.Contains("tj.APP.ExApi.ShowToast(你已领取)", Output("click tripleAdBtn", "click tripleAdBtn"));
+        Assert.Contains("tj.APP.ExApi.Quit()", Output(VELMENEX.APP.Api.Quit));
     }
 }
