@@ -32,6 +32,7 @@ public class ModeTests : GameTest
     public void GrenadeThrownWithTheMeteredForceBlastsAfterThreeSeconds()
     {
         Assert.False(Unlocked("greListBtn"));
+        Save.currentLevelId = 5;
         OpenGrenadeList();
         Assert.Equal("0/24", Text("mrGrenadeListPanel/levelTxt"));
         Assert.Equal("13", Text("mrGrenadeListPanel/Chapter2/Level13/levelIdTxt"));
@@ -59,6 +60,9 @@ public class ModeTests : GameTest
         Assert.Equal(3, Save.grenadeLevelData[1][0]);
         Assert.Equal(3, Save.grenadeTotalStars);
         Assert.Equal(0, Save.totalStars);
+        // grenade progress is kept apart from the normal mode's level
+        Assert.Equal(2, Save.greCurrentLevelId);
+        Assert.Equal(5, Save.currentLevelId);
         Do("wait 1.5");
         Assert.False(Shown("Wood"));
     }
