@@ -13,7 +13,7 @@ public static class Builder
     // Array fields the scene fills with a given length; other arrays of objects get three.
     static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>
     {
-        ["commentSprites"] = 4, ["skinsSprites"] = 14, ["skinsImgs"] = 14, ["bgSprites"] = 5, ["channelPromos"] = 1, ["forceImgs"] = 10, ["psOjbs"] = 1
+        ["commentSprites"] = 4, ["skinsSprites"] = 14, ["skinsImgs"] = 14, ["bgSprites"] = 5, ["channelPromos"] = 1
     };
 
     public static GameObject Child(Transform parent, string name, params Type[] types)
@@ -36,7 +36,7 @@ public static class Builder
     /// <summary>
     /// Adds T to go and gives every unset public field of an object type a new object: a child holding a
     /// component of that type (game components are filled the same way), a sprite, or an array of them.
-    /// Game components made for a single field are shared by type, so every panel exists once.
+    /// Game components are shared by type, so every panel exists once.
     /// </summary>
     public static T Fill<T>(GameObject go, Dictionary<Type, Component> shared) where T : Component
     {
@@ -52,13 +52,13 @@ public static class Builder
             object value = field.GetValue(component);
             if (value == null || (value is UnityEngine.Object obj && obj == null))
             {
-                field.SetValue(component, Make(go.transform, field.Name, field.FieldType, shared, true));
+                field.SetValue(component, Make(go.transform, field.Name, field.FieldType, shared));
             }
         }
         return component;
     }
 
-    static object Make(Transform parent, string name, Type type, Dictionary<Type, Component> shared, bool single)
+    static object Make(Transform parent, string name, Type type, Dictionary<Type, Component> shared)
     {
         if (type.IsArray)
         {
@@ -70,7 +70,7 @@ public static class Builder
             Array array = Array.CreateInstance(element, ArraySizes.TryGetValue(name, out int size) ? size : 3);
             for (int i = 0; i < array.Length; i++)
             {
-                array.SetValue(Make(parent, name + i, element, shared, false), i);
+                array.SetValue(Make(parent, name + i, element, shared), i);
             }
             return array;
         }
@@ -88,7 +88,7 @@ public static class Builder
         {
             return null;
         }
-        if (single && shared.TryGetValue(type, out Component existing))
+        if (shared.TryGetValue(type, out Component existing))
         {
             return existing;
         }
@@ -107,7 +107,7 @@ public static class Builder
         }
         if (type.Assembly == typeof(MrGameController).Assembly)
         {
-            return single ? Fill(go, type, shared) : Fill(go, type, new Dictionary<Type, Component>(shared));
+            return Fill(go, type, shared);
         }
         return go.AddComponent(type);
     }
