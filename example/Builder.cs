@@ -34,7 +34,7 @@ public static class Builder
     }
 
     /// <summary>
-    /// Adds T to go and gives every unset public field of an object type a new object: a child holding a
+    /// Adds T to go and gives every unset public field of an object type, not hidden from the Inspector, a new object: a child holding a
     /// component of that type (game components are filled the same way), a sprite, or an array of them.
     /// Game components are shared by type, so every panel exists once.
     /// </summary>
@@ -47,7 +47,7 @@ public static class Builder
     {
         Component component = go.GetComponent(type) ?? go.AddComponent(type);
         shared[type] = component;
-        foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance).Where(f => !f.IsDefined(typeof(HideInInspector))))
         {
             object value = field.GetValue(component);
             if (value == null || (value is UnityEngine.Object obj && obj == null))

@@ -94,9 +94,10 @@ public static class GameScene
         {
             Builder.Child(skin.unLockTrans, "unLock" + i, typeof(RectTransform));
         }
-        // The unlock view's first child shows the price and the buy button.
+        // The unlock view's first child shows the price and the buy button, its second unBuyTxt.
         skin.buyBtn.transform.SetParent(skin.unLockTrans.GetChild(0), false);
         skin.priceTxt.transform.SetParent(skin.unLockTrans.GetChild(0), false);
+        skin.unBuyTxt.transform.SetParent(skin.unLockTrans.GetChild(1), false);
         skin.scrollRect.content = skin.contentRect;
         skin.scrollRect.onValueChanged.AddListener(v => skin.ScrollValueChangeClick());
         skin.addBtn.onClick.AddListener(skin.AddCoinBtnClick);
@@ -165,6 +166,12 @@ public static class GameScene
         Builder.AddButton(result.tipPanel.transform, "tipBtn", result.TipBtnClick);
         Builder.AddButton(result.tipPanel.transform, "tipCloseBtn", result.CloseTipPanel);
         result.tipPanel.SetActive(false);
+        foreach (Component part in new Component[] { result.modelTipTxt, result.grenadeImg, result.taskImg })
+        {
+            part.transform.SetParent(result.tipObj.transform, false);
+        }
+        result.nextBtn2.SetActive(false);
+        result.adBtn2.SetActive(false);
         result.channelPromos[0].SetActive(false);
     }
 }

@@ -34,8 +34,10 @@ public static class Levels
             Transform level = Root(prefabs, "GrenadeLevel" + (i + 1));
             Thrower(level, grenade);
             Enemy(level, new Vector2(1.2f, -3));
-            Block<MrWood>(level, "Wood", new Vector2(1.2f, -1.6f), new Vector2(0.4f, 0.6f));
+            Block<MrWood>(level, "Wood", new Vector2(1.2f, -1.75f), new Vector2(0.4f, 0.6f));
             TntCrate(level, "TNT", new Vector2(-0.2f, -1.5f));
+            // What the crate strikes when a blast throws it.
+            Block<MrBlockIron>(level, "Iron", new Vector2(-1.0f, -1.5f), new Vector2(0.4f, 0.8f), RigidbodyType2D.Static);
             controller.grenadeLevelObjs[i] = level.gameObject;
         }
         controller.totalBulletNum = Enumerable.Repeat(3, 80).ToArray();
@@ -122,12 +124,13 @@ public static class Levels
 
     /// <summary>
     /// Two TNT crates and a wooden plank within each other's blast, which reaches the enemy; a button sets off the first.
+    /// A shot reaches the wood clear of both crates.
     /// </summary>
     static void Tnt(Transform level)
     {
         MrBlockTNT tnt = TntCrate(level, "TNT", new Vector2(0.5f, -1.5f));
         TntCrate(level, "TNT (1)", new Vector2(-0.6f, -1.2f));
-        Block<MrWood>(level, "Wood", new Vector2(0.5f, 0.1f), new Vector2(0.6f, 0.3f));
+        Block<MrWood>(level, "Wood", new Vector2(-1.0f, -0.2f), new Vector2(0.6f, 0.3f));
         Button(level, "TNTButton", new Vector2(-1.5f, 1), MrButton.ButtonType.triggerTNT, tnt.gameObject);
     }
 

@@ -53,11 +53,21 @@ public static class Program
                 button.onClick.Invoke();
                 break;
             case "toggle":
-                Toggle toggle = Builder.Find(words[1], go => go.GetComponent<Toggle>() != null).GetComponent<Toggle>();
+                Toggle toggle = Builder.Find(words[1], go => go.GetComponent<Toggle>() != null)?.GetComponent<Toggle>();
+                if (toggle == null)
+                {
+                    Console.WriteLine("no active toggle " + words[1]);
+                    break;
+                }
                 toggle.isOn = !toggle.isOn;
                 break;
             case "scroll":
-                ScrollRect scroll = EngineHost.GameObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ScrollRect>()).First(s => s != null);
+                ScrollRect scroll = EngineHost.GameObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<ScrollRect>()).FirstOrDefault(s => s != null);
+                if (scroll == null)
+                {
+                    Console.WriteLine("no active scroll view");
+                    break;
+                }
                 scroll.content.anchoredPosition = new Vector2(Number(words[1]), scroll.content.anchoredPosition.y);
                 scroll.onValueChanged.Invoke(scroll.content.anchoredPosition);
                 break;
@@ -80,7 +90,13 @@ public static class Program
                 break;
             case "menu":
                 string label = string.Join(" ", words.Skip(2));
-                foreach (MonoBehaviour behaviour in Builder.Find(words[1]).GetComponents<MonoBehaviour>())
+                GameObject target = Builder.Find(words[1]);
+                if (target == null)
+                {
+                    Console.WriteLine("no active object " + words[1]);
+                    break;
+                }
+                foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
                 {
                     behaviour.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                         .FirstOrDefault(m => m.GetCustomAttribute<ContextMenu>()?.menuItem == label)?.Invoke(behaviour, null);

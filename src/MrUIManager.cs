@@ -46,5 +46,6 @@ public class MrUIManager : MonoBehaviour
     {
         mrResultPanel.UpdateCoin();
         mrGamePanel.skipPanel.UpdateCoin();
+        mrMainPanel.mrSkinPanel.UpdateCoin();
     }
 }

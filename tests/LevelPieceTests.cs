@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Shots leave the gun at (-1.5, -3) but are aimed from the hand at (-2, -3): aims sit 0.5 left of the targets.
 public class LevelPieceTests : GameTest
 {
     static void Play(int id)
@@ -35,13 +34,25 @@ public class LevelPieceTests : GameTest
         Assert.Equal(3, Save.normalLevelData[1][1]);
     }
 
+    [Fact]
+    public void ShotAtTheWoodBreaksItAndLeavesTheCratesStanding()
+    {
+        Play(2);
+        Shoot(-1.1f, -0.2f);
+
+        Assert.False(Shown("Wood"));
+        Assert.True(Find("TNT").GetComponent<SpriteRenderer>().enabled);
+        Assert.True(Find("TNT (1)").GetComponent<SpriteRenderer>().enabled);
+        Assert.False(Enemy.isDead);
+    }
+
     [Theory]
     [InlineData(6f, false)]
     [InlineData(6.5f, true)]
     public void TntExplodesOnlyOnImpactsFasterThanSix(float speed, bool explodes)
     {
         Play(2);
-        SpriteRenderer crate = Find("TNT").GetComponent<SpriteRenderer>();
+        SpriteRenderer crate = Find("TNT (1)").GetComponent<SpriteRenderer>();
         Find("Wood").GetComponent<Rigidbody2D>().velocity = new Vector2(0, -speed);
         Do("wait 0.5");
 

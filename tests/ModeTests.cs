@@ -54,7 +54,9 @@ public class ModeTests : GameTest
         Assert.False(Level.GetComponentInChildren<MrEnemy>().isDead);
         Assert.True(Shown("Wood"));
 
-        Do("wait 0.4");
+        // the blast throws the crate against the iron block, which sets it off
+        Assert.Contains("爆炸速度", Output("wait 0.4"));
+        Assert.False(Shown("TNT/text"));
         Assert.True(Level.GetComponentInChildren<MrEnemy>().isDead);
         Assert.True(Shown("ResultPanel"));
         Assert.Equal(3, Save.grenadeLevelData[1][0]);
@@ -72,7 +74,9 @@ public class ModeTests : GameTest
     {
         OpenGrenadeList();
         PlayGrenade();
+        // one at a time: a blast throws the grenades lying in its reach
         Throw(-2.3f, -3);
+        Do("wait 4.5");
         Throw(-2.3f, -3);
         Do("wait 4.5");
         Assert.False(Shown("skipPanel"));

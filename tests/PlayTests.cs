@@ -243,7 +243,7 @@ public class PlayTests : GameTest
         if (tip != null)
         {
             Assert.Equal("<size=30>" + tip, Text("modelTipTxt"));
-            Assert.Equal(grenade == 0, Get<Image>("ResultPanel/grenadeImg").enabled);
+            Assert.Equal(grenade == 0, Get<Image>("tipObj/grenadeImg").enabled);
         }
 
         Do("click UnLockPanel/closeBtn", "click ResultPanel/closeBtn", "wait 1");

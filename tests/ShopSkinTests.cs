@@ -108,6 +108,7 @@ public class ShopSkinTests : GameTest
         int won = Enumerable.Range(0, 14).Single(i => i != 0 && i != 2 && Save.skinState[i] == 1);
         Assert.Equal("皮肤" + won, Text("vendingRewardTxt"));
         Assert.Equal(0, Save.coinNum);
+        Assert.Equal("0", Text("vendingCoinTxt"));
 
         EngineHost.Reset();
         Start();

@@ -14,6 +14,18 @@ public class SlicerTests : GameTest
 
     static Vector2[] Terrain => Find("Terrain").GetComponent<PolygonCollider2D>().points;
 
+    static float Area(params Vector2[] ring) => System.Math.Abs(Enumerable.Range(0, ring.Length).Sum(i =>
+        ring[i].x * ring[(i + 1) % ring.Length].y - ring[(i + 1) % ring.Length].x * ring[i].y)) / 2;
+
+    static void AssertMeshCoversTheTerrain()
+    {
+        PolygonCollider2D shape = Find("Terrain").GetComponent<PolygonCollider2D>();
+        Mesh mesh = Find("Terrain").GetComponent<MeshFilter>().mesh;
+        float area = Area(shape.GetPath(0)) - Enumerable.Range(1, shape.pathCount - 1).Sum(i => Area(shape.GetPath(i)));
+        float meshArea = Enumerable.Range(0, mesh.triangles.Length / 3).Sum(t => Area(Enumerable.Range(0, 3).Select(k => (Vector2)mesh.vertices[mesh.triangles[t * 3 + k]]).ToArray()));
+        Assert.Equal(area, meshArea, 2);
+    }
+
     static void Click(float x, float y, int button = 0)
     {
         Do($"mouse {x} {y} down {button}", $"mouse {x} {y} up {button}", "wait 0.1");
@@ -22,7 +34,7 @@ public class SlicerTests : GameTest
     [Fact]
     public void TerrainMeshAndRopeAreBuiltLeftClickBombCarvesAndRightClickDropsABouncer()
     {
-        Assert.Equal(Terrain.Select(p => (Vector3)p), Find("Terrain").GetComponent<MeshFilter>().mesh.vertices);
+        AssertMeshCoversTheTerrain();
         string[] nodes = Enumerable.Range(0, Find("Rope").transform.childCount).Select(i => Find("Rope").transform.GetChild(i).name).ToArray();
         Assert.Equal(new[] { "Rope 1", "Rope 2", "Rope 3", "Rope 4" }, nodes);
         Assert.Equal(-1f, Find("Rope 2").transform.position.x, 4);
@@ -35,6 +47,7 @@ public class SlicerTests : GameTest
         // the cut is a 15-gon of radius 2, whose sides come within 1.95 of its centre
         Assert.All(Terrain, p => Assert.True(Vector2.Distance(p + new Vector2(0, -2), blast) > 1.95f));
         Assert.Contains(Terrain, p => Vector2.Distance(p + new Vector2(0, -2), blast) < 2.01f);
+        AssertMeshCoversTheTerrain();
         Assert.Single(Slicer2D.GetList());
         Assert.False(Shown("Demo6Manager/Bomb(Clone)"));
 

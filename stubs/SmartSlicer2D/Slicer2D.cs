@@ -1,5 +1,6 @@
 // Replacement of the SmartSlicer2D library: objects whose collider shape is carved by polygons (Clipper2), and their meshes.
 using System.Collections.Generic;
+using System.Linq;
 using Clipper2Lib;
 using UnityEngine;
 
@@ -85,27 +86,17 @@ namespace SmartSlicer2D
 
     public static class PolygonGenerator2D
     {
+        // The polygon and its holes, triangulated by Clipper2; each triangle has its own three vertices.
         public static Mesh GenerateMesh(GameObject go, Polygon polygon, Vector2 uvOffset)
         {
             MeshFilter filter = go.GetComponent<MeshFilter>();
             if (filter == null) filter = go.AddComponent<MeshFilter>();
             if (go.GetComponent<MeshRenderer>() == null) go.AddComponent<MeshRenderer>();
-            int n = polygon.pointsList.Count;
-            var vertices = new Vector3[n];
-            var uv = new Vector2[n];
-            var triangles = new int[System.Math.Max(0, n - 2) * 3];
-            for (int i = 0; i < n; i++)
-            {
-                vertices[i] = polygon.pointsList[i].Get();
-                uv[i] = polygon.pointsList[i].Get() + uvOffset;
-            }
-            for (int i = 1; i < n - 1; i++)
-            {
-                triangles[i * 3 - 3] = 0;
-                triangles[i * 3 - 2] = i;
-                triangles[i * 3 - 1] = i + 1;
-            }
-            var mesh = new Mesh { vertices = vertices, triangles = triangles, uv = uv };
+            Clipper.Triangulate(polygon.ToPaths(), 4, out PathsD triangles, true);
+            var vertices = new List<Vector3>();
+            foreach (PathD triangle in triangles)
+                foreach (PointD q in triangle) vertices.Add(new Vector3((float)q.x, (float)q.y));
+            var mesh = new Mesh { vertices = vertices.ToArray(), triangles = Enumerable.Range(0, vertices.Count).ToArray() };
             filter.mesh = mesh;
             return mesh;
         }

@@ -164,6 +164,7 @@ namespace UnityEngine
         public Vector2 anchor { get; set; }
     }
 
+    // Physics2D.Simulate pushes the bodies in its object's trigger.
     public class PointEffector2D : Behaviour
     {
         public float forceMagnitude { get; set; }
@@ -183,9 +184,22 @@ namespace UnityEngine
         internal static Vector2 Centre(Rect a, Rect b) => new Vector2(
             (Math.Max(a.xMin, b.xMin) + Math.Min(a.xMax, b.xMax)) / 2, (Math.Max(a.yMin, b.yMin) + Math.Min(a.yMax, b.yMax)) / 2);
 
-        // One fixed step: move the bodies, then send Enter messages for pairs whose boxes newly overlap.
+        static bool Overlap(Rect a, Rect b) => a.xMin < b.xMax && b.xMin < a.xMax && a.yMin < b.yMax && b.yMin < a.yMax;
+
+        // One fixed step: push the Dynamic bodies in the enabled effectors' triggers away from the trigger's centre,
+        // move the bodies, then send Enter messages for pairs whose boxes newly overlap.
         internal static void Simulate()
         {
+            foreach (var e in Runtime.comps.OfType<PointEffector2D>().Where(e => e.isActiveAndEnabled).ToArray())
+                foreach (var t in e.gameObject.GetComponents<Collider2D>().Where(c => c.isTrigger && c.isActiveAndEnabled))
+                {
+                    Rect box = t.WorldBox();
+                    Vector2 centre = Centre(box, box);
+                    foreach (var rb in Live().Where(c => !c.isTrigger && Overlap(box, c.WorldBox())).Select(c => c.attachedRigidbody)
+                        .Where(b => b is not null && b.bodyType == RigidbodyType2D.Dynamic).Distinct().ToArray())
+                        rb.AddForce(((Vector2)rb.transform.position - centre).normalized * e.forceMagnitude);
+                }
+
             foreach (var rb in Runtime.comps.OfType<Rigidbody2D>().ToArray())
                 if (rb.bodyType != RigidbodyType2D.Static && rb.gameObject.activeInHierarchy)
                     rb.transform.position += (Vector3)(rb.velocity * Time.fixedDeltaTime);
@@ -200,7 +214,7 @@ namespace UnityEngine
                 {
                     Rect a = boxes[i], b = boxes[j];
                     if (ReferenceEquals(bodies[i], bodies[j]) || Ignored(cs[i], cs[j])) continue;
-                    if (!(a.xMin < b.xMax && b.xMin < a.xMax && a.yMin < b.yMax && b.yMin < a.yMax)) continue;
+                    if (!Overlap(a, b)) continue;
                     now.Add((cs[i], cs[j]));
                     if (!touching.Contains((cs[i], cs[j]))) fresh.Add((i, j));
                 }
