@@ -3,7 +3,7 @@ using UnityEngine;
 using VELMENEX.APP;
 
 /// <summary>
-/// 广告管理：把激励视频、插屏、横幅、好评和打点转给渠道 SDK。
+/// Forwards rewarded videos, interstitials, banners, the review prompt and analytics events to the channel SDK.
 /// </summary>
 public class MrAdManager : MonoBehaviour
 {

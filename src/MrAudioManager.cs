@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 声音管理：背景音乐开关和音效播放。
+/// Switches the background music and plays the sound effects.
 /// </summary>
 public class MrAudioManager : MonoBehaviour
 {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 敌人：身体各部位是带刚体、标签为 Enemy 的碰撞体，挂在它下面。
+/// Enemy whose body parts are Enemy-tagged colliders with rigidbodies beneath it; it dies once, asking the game panel
+/// whether the level is cleared, and bleeds where it is hit.
 /// </summary>
 public class MrEnemy : MonoBehaviour
 {

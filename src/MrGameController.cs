@@ -2,7 +2,8 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// 游戏控制器：读写存档，按关卡 id 加载关卡预制体，并把该关的子弹数交给游戏面板。
+/// Game controller that loads and saves the progress, loads a level's prefab by its id, and hands the level's shot
+/// counts to the game panel.
 /// </summary>
 public class MrGameController : MonoBehaviour
 {

@@ -4,7 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 游戏中面板：显示关卡和剩余子弹，记录本关用掉的子弹，敌人全灭时结算星星并打开结算面板。
+/// In-game panel that shows the level and the shots left, counts the shots used, and scores the stars and opens the
+/// result panel once every enemy is dead.
 /// </summary>
 public class MrGamePanel : MonoBehaviour
 {

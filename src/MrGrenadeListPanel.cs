@@ -1,5 +1,5 @@
 /// <summary>
-/// 手雷模式关卡列表，每章 12 关；滑入滑出、关闭和选中框同普通列表。
+/// Grenade-mode level list, 12 levels a chapter; it slides, closes and marks the current level as the normal list does.
 /// </summary>
 public class MrGrenadeListPanel : MrNorListPanel
 {

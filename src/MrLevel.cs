@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 关卡根节点。
+/// Root of a level, which is cleared when every enemy in it is dead.
 /// </summary>
 public class MrLevel : MonoBehaviour
 {

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 普通关和任务关的枪手：按住时手臂转向指针，松开时若还有子弹则朝指针方向开枪。
+/// Gunman of the normal and task levels: while the pointer is held the arm turns toward it, and on release a shot
+/// flies from the gun point toward the pointer if any are left.
 /// </summary>
 public class MrPlayer : MonoBehaviour
 {

@@ -1,6 +1,7 @@
 /// <summary>
-/// 存档数据：金币、星星、关卡进度和皮肤，由 MrGameController 以 JSON 存入 PlayerPrefs。
-/// 关卡数据按 [章节(从1开始)][关卡(从0开始)] 存放：-1 未解锁，0 已解锁未得分，-10 零星通关，1..3 星数。
+/// Saved progress (coins, stars, level progress and skins) that MrGameController stores in PlayerPrefs as JSON.
+/// Level data is kept as [chapter, from 1][level, from 0]: -1 locked, 0 unlocked and unscored, -10 skipped with no
+/// stars, 1..3 the stars won.
 /// </summary>
 public class MrSave
 {

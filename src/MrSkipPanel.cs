@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 最后一发失败时弹出：花 200 金币跳过本关、重玩、回主菜单或去商店加金币。
+/// Panel shown when the last shot fails: skip the level for 200 coins, replay it, go home, or open the coin shop.
 /// </summary>
 public class MrSkipPanel : MonoBehaviour
 {

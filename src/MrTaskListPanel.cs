@@ -1,5 +1,5 @@
 /// <summary>
-/// 任务模式关卡列表，每章 3 个任务关，每个任务关连续玩 5 个普通关卡。
+/// Task-mode level list, 3 task levels a chapter, each a run of five normal levels.
 /// </summary>
 public class MrTaskListPanel : MrNorListPanel
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 爆炸范围（TNT 或手雷）：进入范围的敌人部位会杀死它所属的敌人。
+/// Blast area of a TNT crate or grenade that kills the enemy of any body part entering it.
 /// </summary>
 public class MrTntTrigger : MonoBehaviour
 {

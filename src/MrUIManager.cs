@@ -3,7 +3,7 @@ using UnityEngine;
 using VELMENEX.APP;
 
 /// <summary>
-/// UI 管理器：持有各个面板和加载遮罩。
+/// Holds the panels and the loading overlay, and refreshes the coin counters of the panels other than the main menu.
 /// </summary>
 public class MrUIManager : MonoBehaviour
 {

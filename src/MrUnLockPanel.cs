@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 模式解锁面板：显示刚解锁的手雷或任务模式的图片。
+/// Panel that announces a newly unlocked mode by showing the grenade or task picture.
 /// </summary>
 public class MrUnLockPanel : MonoBehaviour
 {

@@ -10,8 +10,8 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum Ease { Linear }
+    public enum LoopType { Restart, Yoyo }
 
     public class Tween
     {
@@ -30,7 +30,7 @@ namespace DG.Tweening
             float p = end ? loops : elapsed / duration;
             int i = end ? loops - 1 : (int)p;
             float f = end ? 1 : p - i;
-            apply(loopType == LoopType.Yoyo ? (i % 2 == 0 ? f : 1 - f) : loopType == LoopType.Incremental ? i + f : f);
+            apply(loopType == LoopType.Yoyo && i % 2 == 1 ? 1 - f : f);
             return end;
         }
     }

@@ -44,20 +44,12 @@ namespace SmartSlicer2D
         {
             var p = new Polygon();
             PolygonCollider2D pc = go.GetComponent<PolygonCollider2D>();
-            BoxCollider2D box = go.GetComponent<BoxCollider2D>();
-            CircleCollider2D circle = go.GetComponent<CircleCollider2D>();
-            if (pc != null)
-                for (int i = 0; i < pc.pathCount; i++)
-                {
-                    Polygon ring = i == 0 ? p : new Polygon();
-                    foreach (Vector2 v in pc.GetPath(i)) ring.AddPoint(new Vector2f(v));
-                    if (i > 0) p.holesList.Add(ring);
-                }
-            else if (box != null)
-                for (int i = 0; i < 4; i++)
-                    p.AddPoint(new Vector2f(box.offset + new Vector2(box.size.x * (i == 1 || i == 2 ? 0.5f : -0.5f), box.size.y * (i >= 2 ? 0.5f : -0.5f))));
-            else if (circle != null)
-                p = Create(PolygonType.Circle, circle.radius).Map(v => v + circle.offset);
+            for (int i = 0; i < pc.pathCount; i++)
+            {
+                Polygon ring = i == 0 ? p : new Polygon();
+                foreach (Vector2 v in pc.GetPath(i)) ring.AddPoint(new Vector2f(v));
+                if (i > 0) p.holesList.Add(ring);
+            }
             return p;
         }
 

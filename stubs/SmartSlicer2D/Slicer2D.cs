@@ -50,14 +50,6 @@ namespace SmartSlicer2D
         void SetShape(Polygon local)
         {
             PolygonCollider2D pc = GetComponent<PolygonCollider2D>();
-            if (pc == null)
-            {
-                pc = gameObject.AddComponent<PolygonCollider2D>();
-                BoxCollider2D box = GetComponent<BoxCollider2D>();
-                if (box != null) Destroy(box);
-                CircleCollider2D circle = GetComponent<CircleCollider2D>();
-                if (circle != null) Destroy(circle);
-            }
             pc.pathCount = 1 + local.holesList.Count;
             pc.SetPath(0, local.Points());
             for (int i = 0; i < local.holesList.Count; i++) pc.SetPath(i + 1, local.holesList[i].Points());

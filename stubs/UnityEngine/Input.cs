@@ -14,7 +14,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
         public static Vector3 mousePosition => pointer;
-        public static int touchCount => held[0] ? 1 : 0;
         public static Touch GetTouch(int index) => new Touch { fingerId = index };
     }
 }

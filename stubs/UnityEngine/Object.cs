@@ -68,7 +68,7 @@ namespace UnityEngine
             return g;
         }
 
-        // Game scripts: Unity's serialization (public or [SerializeField] fields); engine types: all their state.
+        // Game scripts: Unity's serialization (public fields); engine types: all their state.
         static void CopyFields(Component a, Component b, Dictionary<Object, Object> map)
         {
             for (Type t = a.GetType(); t != typeof(Component); t = t.BaseType)
@@ -77,7 +77,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    if (!engine && !f.IsPublic) continue;
                     if (Copyable(f.FieldType, engine, true)) f.SetValue(b, Remap(f.GetValue(a), map));
                 }
             }
@@ -222,13 +222,10 @@ namespace UnityEngine
         public GameObject gameObject => _go;
         public Transform transform => _go.transform;
         public override string name { get => _go.name; set => _go.name = value; }
-        public string tag { get => _go.tag; set => _go.tag = value; }
         public bool CompareTag(string t) => _go.CompareTag(t);
         public T GetComponent<T>() => _go.GetComponent<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => _go.SendMessage(methodName);
     }
 
     public class Behaviour : Component
@@ -277,7 +274,6 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
-        public static float time => (float)now;
         public static float deltaTime { get; internal set; } = EngineHost.FrameTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime => 0.02f;
@@ -462,8 +458,6 @@ namespace UnityEngine
     }
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {

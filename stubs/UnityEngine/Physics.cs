@@ -11,13 +11,12 @@ namespace UnityEngine
     {
         RigidbodyType2D type;
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public Vector2 centerOfMass { get; set; }
         public RigidbodyType2D bodyType
         {
             get => type;
-            set { type = value; if (value == RigidbodyType2D.Static) { velocity = Vector2.zero; angularVelocity = 0; } }
+            set { type = value; if (value == RigidbodyType2D.Static) velocity = Vector2.zero; }
         }
         public void AddForce(Vector2 force)
         {
@@ -28,7 +27,7 @@ namespace UnityEngine
         // Sweeps the boxes of this body's solid colliders; hits sorted by distance (0 when overlapping at the start).
         public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance)
         {
-            Vector2 dir = direction.normalized, d = dir * distance;
+            Vector2 d = direction.normalized * distance;
             var solid = Physics2D.Live().Where(c => !c.isTrigger).ToList();
             var mine = solid.Where(c => ReferenceEquals(c.attachedRigidbody, this)).ToList();
             var hits = new List<RaycastHit2D>();
@@ -39,13 +38,10 @@ namespace UnityEngine
                 foreach (var m in mine)
                 {
                     if (Physics2D.Ignored(m, o) || !Sweep(m.WorldBox(), o.WorldBox(), d, out float t) || t * distance >= hit.distance) continue;
-                    Rect a = m.WorldBox(), b = o.WorldBox();
-                    a.x += d.x * t; a.y += d.y * t;
                     hit.distance = t * distance;
-                    hit.point = Physics2D.Centre(a, b);
                 }
                 if (hit.distance == float.MaxValue) continue;
-                hit.collider = o; hit.rigidbody = o.attachedRigidbody; hit.transform = o.transform; hit.normal = -dir;
+                hit.collider = o; hit.rigidbody = o.attachedRigidbody;
                 hits.Add(hit);
             }
             int n = Math.Min(results.Length, hits.Count);
@@ -149,9 +145,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
-        public Transform transform { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
     }
 
@@ -161,7 +154,6 @@ namespace UnityEngine
     {
         public Rigidbody2D connectedBody { get; set; }
         public Vector2 connectedAnchor { get; set; }
-        public Vector2 anchor { get; set; }
     }
 
     // Physics2D.Simulate pushes the bodies in its object's trigger.

@@ -42,7 +42,6 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
     }
 
     public class MeshFilter : Component
@@ -55,10 +54,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        double playedAt = double.NegativeInfinity;
         public float duration { get; set; } = 1f;
-        public void Play() => playedAt = Time.now;
-        public bool isPlaying => Time.now - playedAt < duration;
+        public void Play() { }
         public MainModule main => new MainModule(this);
 
         public struct MainModule
@@ -79,7 +76,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => Runtime.comps.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
-        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         float HalfWidth => orthographicSize * Screen.width / Screen.height;
 

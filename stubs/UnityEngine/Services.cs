@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(Str(message));
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + Str(message));
         public static void LogError(object message) => Console.WriteLine("Error: " + Str(message));
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         static string Str(object m) => m == null ? "Null" : m.ToString();
@@ -66,12 +65,9 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip)
         {
             if (!mute) Console.WriteLine("PlayOneShot: " + clip.name);

@@ -18,18 +18,15 @@ namespace UnityEngine
             get => par is null ? lp : par.position + lp;
             set => lp = par is null ? value : value - par.position;
         }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Quaternion rotation
         {
             get => par is null ? lr : par.rotation * lr;
             set => lr = par is null ? value : par.rotation.Inverse * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 lossyScale => par is null ? ls : Mul(par.lossyScale, ls);
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Transform parent { get => par; set => SetParent(value, true); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
