@@ -16,16 +16,4 @@ public class MrGrenadeListPanel : MrNorListPanel
         UpdateItem(chapterPanels, MrGameController.currentLevelId, 12, MrGameControl.grenadeChapterNum);
         UpdateItem(chapterPanels, MrGameController.currentLevelId + 1, 12, MrGameControl.grenadeChapterNum);
     }
-
-    /// <summary>
-    /// 刷新第 levelNum 关（从 1 开始）的按钮，超出章节范围时忽略。
-    /// </summary>
-    public static void UpdateItem(MrChapterPanel[] chapterPanels, int levelNum, int levelsPerChapter, int chapterNum)
-    {
-        int chapterIndex = (levelNum - 1) / levelsPerChapter;
-        if (levelNum >= 1 && chapterIndex < chapterNum)
-        {
-            chapterPanels[chapterIndex].mrLevelItems[(levelNum - 1) % levelsPerChapter].UpdateItem();
-        }
-    }
 }

@@ -130,4 +130,15 @@ public class MrNorListPanel : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// 刷新第 levelNum 关（从 1 开始）的按钮，超出章节范围时忽略。
+    /// </summary>
+    protected static void UpdateItem(MrChapterPanel[] chapterPanels, int levelNum, int levelsPerChapter, int chapterNum)
+    {
+        int chapterIndex = (levelNum - 1) / levelsPerChapter;
+        if (levelNum >= 1 && chapterIndex < chapterNum)
+        {
+            chapterPanels[chapterIndex].mrLevelItems[(levelNum - 1) % levelsPerChapter].UpdateItem();
+        }
+    }
 }

@@ -14,7 +14,7 @@ public class MrTaskListPanel : MrNorListPanel
     public new void UpdateItems()
     {
         int taskLevel = MrGameController.mrSave.taskCurrentLevelId;
-        MrGrenadeListPanel.UpdateItem(chapterPanels, taskLevel - 1, 3, MrGameControl.taskChapterNum);
-        MrGrenadeListPanel.UpdateItem(chapterPanels, taskLevel, 3, MrGameControl.taskChapterNum);
+        UpdateItem(chapterPanels, taskLevel - 1, 3, MrGameControl.taskChapterNum);
+        UpdateItem(chapterPanels, taskLevel, 3, MrGameControl.taskChapterNum);
     }
 }
