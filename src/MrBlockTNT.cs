@@ -18,6 +18,7 @@ public class MrBlockTNT : MonoBehaviour
 
     float force;    //受力
     float relativeSpeed;
+    bool isBomb;
     // Start is called before the first frame update
     void Start()
     {
@@ -47,6 +48,9 @@ public class MrBlockTNT : MonoBehaviour
     //TNT爆炸
     public void TNTBOMB()
     {
+        // A crate explodes once, however often it is hit or reached by a blast afterwards.
+        if (isBomb) return;
+        isBomb = true;
         MrAudioManager.Instance.PlayerPlayAudio("AudioClip/bomb");
         for (int i = 0; i < psOjbs.Length; i++)
         {

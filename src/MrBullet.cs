@@ -39,9 +39,9 @@ public class MrBullet : MonoBehaviour
         // slow the bullet down.
         rigid.velocity = rigid.velocity.normalized * speedValue;
 
-        // Sweeps 0.02 along the starting speed direction, not the current one, and takes at most 5
+        // Sweeps 0.02 along the current direction, so bounces are followed, and takes at most 5
         // hits.
-        count = rigid.Cast(speed, contactFilter2D, raycastHit2D, 0.02f);
+        count = rigid.Cast(rigid.velocity, contactFilter2D, raycastHit2D, 0.02f);
 
         if (count > 0)
         {

@@ -18,6 +18,7 @@ public class MrGrenade : MonoBehaviour
     public ParticleSystem[] psOjbs;
     [HideInInspector]
     public bool isLastOne;      //判断子弹生成是否是最后一发
+    bool isBoom;
     // Start is called before the first frame update
     void Start()
     {
@@ -47,6 +48,9 @@ public class MrGrenade : MonoBehaviour
 
     void BOOM()
     {
+        // Explodes once: TNT reached by the blast and the 3-second timer run nothing more.
+        if (isBoom) return;
+        isBoom = true;
         MrAudioManager.Instance.PlayerPlayAudio("AudioClip/bomb");
         for (int i = 0; i < psOjbs.Length; i++)
         {
@@ -61,8 +65,7 @@ public class MrGrenade : MonoBehaviour
         rigid.bodyType = RigidbodyType2D.Kinematic;  //防止物理效果引力影响爆炸后的弹道
 
        
-        // Needs at least one particle system. A grenade that has hit TNT can still run BOOM again
-        // when its own timer ends.
+        // Needs at least one particle system.
         Destroy(gameObject, psOjbs[0].duration);
     }
 

@@ -180,6 +180,12 @@ public class MrPropHide : MonoBehaviour
                     x = x11;
                     y = k * x + b;
                 }
+                else if ((x1 - x2) * (y11 - y22) == (y1 - y2) * (x11 - x22))
+                {
+                    // Collinear edges: both shifted lines pass through the shifted vertex.
+                    x = x1;
+                    y = y1;
+                }
                 else
                 {
                     x = (b2 - b) / (k - k2);

@@ -107,8 +107,9 @@ public class MrResultPanel : MonoBehaviour
     private void OnEnable()
     {
         // The next button and the native ad swap places on some clears, so their default positions
-        // are reset every time the panel opens.
+        // are reset every time the panel opens, and the next button a three-star result hid is shown.
         nextBtnRect.anchoredPosition = new Vector2(0, 330);
+        nextBtnRect.gameObject.SetActive(true);
         nativeAD.anchoredPosition = new Vector2(0, 130);
         MrUIMng.mrGamePanel.InDisplaySkipPanel();
         UpdateCoin();
@@ -1037,7 +1038,7 @@ public class MrResultPanel : MonoBehaviour
                 }
                 
             }
-            else if (starNum > levelData)
+            else if (starNum > levelData && starNum > 0)
             {
                 int addStar;
                 if (levelData == -10)
@@ -1149,7 +1150,7 @@ public class MrResultPanel : MonoBehaviour
                     coinTxt.gameObject.SetActive(false);
                 }
             }
-            else if (starNum > levelData)
+            else if (starNum > levelData && starNum > 0)
             {
                 int addStar;
                 if (levelData == -10)

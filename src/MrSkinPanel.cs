@@ -127,14 +127,15 @@ public class MrSkinPanel : MonoBehaviour
     public void ScrollValueChangeClick()
     {
         float width = 100 - contentRect.anchoredPosition.x;
-        skinIndex = (int)(width / 200);
-        Debug.Log("皮肤索引：" + skinIndex);
+        int index = (int)(width / 200);
+        Debug.Log("皮肤索引：" + index);
         // Overscroll past either end keeps the previous skinIndex and leaves the panel unchanged.
-        if (skinIndex >= skinsSprites.Length || skinIndex < 0)
+        if (index >= skinsSprites.Length || index < 0)
         {
             Debug.Log("没有更多皮肤");
             return;
         }
+        skinIndex = index;
         skinNameTxt.text = skinsName[skinIndex];
         previewImg.sprite = skinsSprites[skinIndex];
         // State 0 means locked, 1 means owned.
@@ -349,7 +350,7 @@ public class MrSkinPanel : MonoBehaviour
                 MrAdManager.Instance.ShowTips("没有更多皮肤了");
             }
         }
-        else
+        else if (!isVending)
         {
             vendingCoinTxt.transform.DOShakePosition(0.5f, new Vector3(40, 0, 0), 40, 90, true).SetEase(Ease.Linear);
             MrUIManager.Instance.mrShopPanel.Display(2);
@@ -430,11 +431,10 @@ public class MrSkinPanel : MonoBehaviour
         //皮肤解锁逻辑开始
         MrUIManager.Instance.UpdateCoin();
         MrUIManager.Instance.mrMainPanel.UpdateCoin();
-        // Hides the lock panel even if the awarded skin is not the previewed one.
-        unLockTrans.gameObject.SetActive(false);
-        // Shows the select button only if the awarded skin is the one currently previewed.
+        // Unlocks the preview only if the awarded skin is the one currently previewed.
         if (rewardSkinIndex == skinIndex)
         {
+            unLockTrans.gameObject.SetActive(false);
             selectBtn.gameObject.SetActive(true);
 
         }

@@ -113,6 +113,14 @@ public class PlayTests : GameTest
         Assert.Equal("第2关", Text("GamePanel/levelTxt"));
         Assert.Equal("3", Text("GamePanel/bulletTxt"));
         Assert.True(MrGameController.isStart);
+
+        // a three-star result hides the next button for 2.5 s; left sooner, the next result still shows it
+        Shoot(1.8f, -3, 1);
+        Assert.False(Shown("nextBtnRect"));
+        Do("click ResultPanel/restartBtn", "wait 2");
+        Miss(1);
+        Shoot(1.8f, -3);
+        Assert.True(Shown("nextBtnRect"));
     }
 
     [Fact]

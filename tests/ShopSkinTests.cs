@@ -116,6 +116,11 @@ public class ShopSkinTests : GameTest
         Assert.Equal(1, Save.skinState[2]);
         Assert.Equal(1, Save.skinState[won]);
         Assert.Equal(2, Save.currentSkinIndex);
+
+        // scrolled past the last skin, the panel and the skin it selects stay on skin 0
+        Do("click skinBtn", "wait 1", "scroll 100", "scroll -3000", "click selectBtn");
+        Assert.Equal("皮肤0", Text("skinNameTxt"));
+        Assert.Equal(0, Save.currentSkinIndex);
     }
 
     [Fact]

@@ -20,8 +20,11 @@ namespace SmartSlicer2D
                 MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
                 meshRenderer.material = material;
                 meshRenderer.sortingLayerName = sortingLayerName;
-                // Name and ID set the same layer, so the ID, assigned last, wins.
-                meshRenderer.sortingLayerID = sortingLayerID;
+                // Name and ID set the same layer; the default ID 0 leaves the named layer in place.
+                if (sortingLayerID != 0)
+                {
+                    meshRenderer.sortingLayerID = sortingLayerID;
+                }
                 meshRenderer.sortingOrder = sortingOrder;
             }
         }
