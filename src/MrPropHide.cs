@@ -1,5 +1,4 @@
 using UnityEngine;
-using LevelsManager.adm1;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 using Newtonsoft.Json;
