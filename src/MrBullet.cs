@@ -139,8 +139,8 @@ public class MrBullet : MonoBehaviour
         {
             if (!MrGameController.Instance.currentMrLevel.IsSuccessLevel()&&MrGameController.isStart)
             {
-                // Game model 0 reports under "Level" ids and any other model under "BLevel".
-                if ((int)MrGameController.Instance.gameModel == 0)
+                // Normal mode reports under "Level" ids and any other mode under "BLevel".
+                if (MrGameController.Instance.gameModel == GameModel.normal)
                 {
                     MrAdManager.LevelFail("Level" + MrGameController.currentLevelId);
                 }
