@@ -9,9 +9,9 @@ public class MrBlockHide : MonoBehaviour
 {
     public LineRenderer lineRenderer;
     public GameObject TerrainLineObj;
-    public new SpriteRenderer spriteRenderer;
+    public SpriteRenderer spriteRenderer;
     public float colliderWidth = 0.05f;
-    public new Collider2D collider2dComponent;
+    public Collider2D collider2dComponent;
     public Rigidbody2D rigid;
     public Material lineMat;
     public bool IsMiddle;
