@@ -21,19 +21,18 @@ public class MrChapterPanel : MonoBehaviour
         this.chapterId = chapterId;
         // First level number is (chapterId - 1) × levels per chapter + 1, so chapter 3 in normal
         // mode gives 33. Unlisted modes keep 16 per chapter.
-        int a = chapterId * 16 - 16 + 1;
-        GameModel gamemodel = this.gamemodel;
+        int levelId = chapterId * 16 - 16 + 1;
         switch (gamemodel)
         {
             case GameModel.normal:
-                a = chapterId * 16 - 16 + 1;
+                levelId = chapterId * 16 - 16 + 1;
                 break;
             case GameModel.grenade:
-                a = chapterId * 12 - 12 + 1;
+                levelId = chapterId * 12 - 12 + 1;
                 break;
             case GameModel.task:
                 // Three levels per chapter, so chapter 3 starts at 7.
-                a = chapterId * 3 - 3 + 1;
+                levelId = chapterId * 3 - 3 + 1;
                 break;
             default:
                 break;
@@ -41,10 +40,10 @@ public class MrChapterPanel : MonoBehaviour
 
         for (int i = 0; i < mrLevelItems.Length; ++i)
         {
-            mrLevelItems[i].Init(a, chapterId, gamemodel);
+            mrLevelItems[i].Init(levelId, chapterId, gamemodel);
             mrLevelItems[i].UpdateItemSkin(ItemRectColor,ItemColor);
             // Items get consecutive numbers in array order.
-            a++;
+            levelId++;
         }
     }
 
