@@ -22,15 +22,15 @@ public class MrLoading : MonoBehaviour
     {
 
     }
-    public void PlayLoading(Action action = null, Action actino2 = null)
+    public void PlayLoading(Action action = null, Action loadAction = null)
     {
         // Alpha is reset before activation so the overlay always fades in from fully transparent.
         cg.alpha = 0;
         gameObject.SetActive(true);
         cg.DOFade(1, 0.3f).OnComplete(() =>
         {
-            // actino2 runs once the overlay is fully opaque, and action only after the fade-out.
-            actino2?.Invoke();
+            // loadAction runs once the overlay is fully opaque, and action only after the fade-out.
+            loadAction?.Invoke();
             StartCoroutine(PlayLoadingAnim(action));
         });
     }
