@@ -16,8 +16,7 @@ public class MrWood : MonoBehaviour
         spriteRenderer = GetComponent<SpriteRenderer>();
         // Any Inspector array is replaced by one burst loaded from Resources and parented here.
         effects = new ParticleSystem[1];
-        ParticleSystem p1 = Instantiate(Resources.Load("Effect/DestroyPs") as GameObject, transform).GetComponent<ParticleSystem>();
-        effects[0]= p1;
+        effects[0] = Instantiate(Resources.Load("Effect/DestroyPs") as GameObject, transform).GetComponent<ParticleSystem>();
         // Destruction waits this long so the burst, a child, can finish playing.
         time=effects[0].main.duration;
     }
