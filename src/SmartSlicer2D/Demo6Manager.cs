@@ -24,9 +24,9 @@ namespace SmartSlicer2D
 
             if (Input.GetMouseButtonDown(1))
             {
-                GameObject prefabBomb = Instantiate(bouncerPrefab);
-                prefabBomb.transform.position = new Vector3(mousePos.GetX(), mousePos.GetY(), -5);
-                prefabBomb.transform.parent = transform;
+                GameObject prefabBouncer = Instantiate(bouncerPrefab);
+                prefabBouncer.transform.position = new Vector3(mousePos.GetX(), mousePos.GetY(), -5);
+                prefabBouncer.transform.parent = transform;
             }
         }
     }
