@@ -93,31 +93,31 @@ public class MrPropHide : MonoBehaviour
             {
                 // Neighbour indices wrap, so the last vertex pairs with the first and the first
                 // with the last.
-                int k1 = (j + 1) < collider2dPoints.Length ? j + 1 : 0;
-                int k2_ = (j - 1) >= 0 ? j - 1 : collider2dPoints.Length - 1;
+                int next = (j + 1) < collider2dPoints.Length ? j + 1 : 0;
+                int prev = (j - 1) >= 0 ? j - 1 : collider2dPoints.Length - 1;
                 // Both perpendiculars are the left-hand normal of their edge in path order, so the
                 // two shifted edges move to the same side.
-                Vector3 tangent = Vector3.Cross(collider2dPoints[j] - collider2dPoints[k1], Vector3.forward);
+                Vector3 tangent = Vector3.Cross(collider2dPoints[j] - collider2dPoints[next], Vector3.forward);
                 Vector2 inwardDir = tangent.normalized;
                 Vector2 p1;
                 Vector2 p2;
-                float k3_ = 1;
+                float shift = 1;
                 if (IsMiddle)
                 {
-                    k3_ = 0;
+                    shift = 0;
                 }
                 if (i == 0)
                 {
                     // The shift is divided by localScale so the width holds after scaling. Path 0
                     // shifts one way and other paths the opposite way. IsMiddle zeroes the shift,
                     // keeping vertices on the path.
-                    p1 = collider2dPoints[j] + k3_ * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
-                    p2 = collider2dPoints[k1] + k3_ * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
+                    p1 = collider2dPoints[j] + shift * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
+                    p2 = collider2dPoints[next] + shift * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
                 }
                 else
                 {
-                    p1 = collider2dPoints[j] - k3_ * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
-                    p2 = collider2dPoints[k1] - k3_ * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
+                    p1 = collider2dPoints[j] - shift * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
+                    p2 = collider2dPoints[next] - shift * (inwardDir * colliderWidth * 0.5f) / transform.localScale;
                 }
                 x1 = p1.x;
                 y1 = p1.y;
@@ -136,19 +136,19 @@ public class MrPropHide : MonoBehaviour
                 {
                     Debug.Log("求出该直线方程为: y = " + k + "x + " + b + "原点坐标：" + p1 + "-" + p2);
                 }
-                Vector3 tangent2 = Vector3.Cross(collider2dPoints[j] - collider2dPoints[k2_], Vector3.back);
+                Vector3 tangent2 = Vector3.Cross(collider2dPoints[j] - collider2dPoints[prev], Vector3.back);
                 Vector2 inwardDir2 = tangent2.normalized;
                 Vector2 p11;
                 Vector2 p22;
                 if (i == 0)
                 {
-                    p11 = collider2dPoints[j] + k3_ * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
-                    p22 = collider2dPoints[k2_] + k3_ * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
+                    p11 = collider2dPoints[j] + shift * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
+                    p22 = collider2dPoints[prev] + shift * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
                 }
                 else
                 {
-                    p11 = collider2dPoints[j] - k3_ * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
-                    p22 = collider2dPoints[k2_] - k3_ * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
+                    p11 = collider2dPoints[j] - shift * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
+                    p22 = collider2dPoints[prev] - shift * (inwardDir2 * colliderWidth * 0.5f) / transform.localScale;
                 }
                 x11 = p11.x;
                 y11 = p11.y;
