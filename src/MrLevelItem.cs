@@ -41,23 +41,23 @@ public class MrLevelItem : MonoBehaviour
         this.levelIdTxt.text = levelId + "";
         // Normal-mode index within the chapter, the default when gamemodel matches no case;
         // chapters hold 16 levels, so level 20 in chapter 2 gives 20 - 16 - 1 = 3.
-        int count = levelId - (chapterId - 1) * 16 - 1;
+        int levelIndex = levelId - (chapterId - 1) * 16 - 1;
         int starCount = 0;
         switch (gamemodel)
         {
             case GameModel.normal:
-                count = levelId - (chapterId - 1) * 16 - 1;
-                starCount = MrGameController.mrSave.normalLevelData[chapterId][count];
+                levelIndex = levelId - (chapterId - 1) * 16 - 1;
+                starCount = MrGameController.mrSave.normalLevelData[chapterId][levelIndex];
                 break;
             case GameModel.grenade:
                 // Grenade chapters hold 12 levels: level 14 in chapter 2 gives 14 - 12 - 1 = 1.
-                count = levelId - (chapterId - 1) * 12 - 1;
-                starCount = MrGameController.mrSave.grenadeLevelData[chapterId][count];
+                levelIndex = levelId - (chapterId - 1) * 12 - 1;
+                starCount = MrGameController.mrSave.grenadeLevelData[chapterId][levelIndex];
                 break;
             case GameModel.task:
                 // Task chapters hold 3 levels: level 5 in chapter 2 gives 5 - 3 - 1 = 1.
-                count = levelId - (chapterId - 1) * 3 - 1;
-                starCount = MrGameController.mrSave.taskLevelData[chapterId][count];
+                levelIndex = levelId - (chapterId - 1) * 3 - 1;
+                starCount = MrGameController.mrSave.taskLevelData[chapterId][levelIndex];
                 break;
         }
         // A star count of -1 marks a locked level: only the unavailable background shows and the
