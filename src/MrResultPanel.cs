@@ -125,12 +125,12 @@ public class MrResultPanel : MonoBehaviour
         adBtn2.SetActive(false);
         Debug.Log("屏蔽系统状态：" + TJCfg.adOpen.ToString());
         // Below three stars the next and ad buttons come back on every third such result, counted
-        // by index: 3, 6, 9 and so on.
+        // by lowStarTimes: 3, 6, 9 and so on.
         if (starNum < 3)
         {
-            index++;
-            nextBtn2.SetActive(index % 3 == 0);
-            adBtn2.SetActive(index % 3 == 0);
+            lowStarTimes++;
+            nextBtn2.SetActive(lowStarTimes % 3 == 0);
+            adBtn2.SetActive(lowStarTimes % 3 == 0);
             MrUIMng.AdObjActive(videoBtn.gameObject);
             videoBtn2.gameObject.SetActive(true);
         }
@@ -425,7 +425,7 @@ public class MrResultPanel : MonoBehaviour
     public GameObject[] channelPromos;
     public GameObject nextBtn2;
     public GameObject adBtn2;
-    private int index = 0;
+    private int lowStarTimes = 0;
     public int AllStarSuccessCount = 0;//全3星闯关完成
     IEnumerator NextBtnActive()
     {
