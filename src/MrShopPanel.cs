@@ -59,32 +59,32 @@ public class MrShopPanel : MonoBehaviour
         MrAdManager.Instance.ShowIncent(() =>
         {
             // Integer Range excludes the maximum, so the reward is 50 to 99 coins.
-            int GetCoinNum = UnityEngine.Random.Range(50, 100);
+            int getCoinNum = UnityEngine.Random.Range(50, 100);
             switch (comeType)
             {
                 case 0:
                     MrUIManager.Instance.mrMainPanel.PlayCoinEffect();
-                    MrUIManager.Instance.mrMainPanel.CoinAnim(GetCoinNum);
+                    MrUIManager.Instance.mrMainPanel.CoinAnim(getCoinNum);
                     break;
                 case 1:
                     MrUIManager.Instance.mrMainPanel.mrSkinPanel.PlayCoinEffect();
-                    MrUIManager.Instance.mrMainPanel.mrSkinPanel.CoinAnim(GetCoinNum);
+                    MrUIManager.Instance.mrMainPanel.mrSkinPanel.CoinAnim(getCoinNum);
                     break;
                 case 2:
                     MrUIManager.Instance.mrMainPanel.mrSkinPanel.PlayCoinEffect();
-                    MrUIManager.Instance.mrMainPanel.mrSkinPanel.VendingCoinAnim(GetCoinNum);
+                    MrUIManager.Instance.mrMainPanel.mrSkinPanel.VendingCoinAnim(getCoinNum);
                     break;
                 case 3:
                     MrUIManager.Instance.mrGamePanel.skipPanel.PlayCoinEffect();
-                    MrUIManager.Instance.mrGamePanel.skipPanel.CoinAnim(GetCoinNum);
+                    MrUIManager.Instance.mrGamePanel.skipPanel.CoinAnim(getCoinNum);
                     break;
                 case 4:
                     MrUIManager.Instance.mrResultPanel.PlayCoinEffect();
-                    MrUIManager.Instance.mrResultPanel.CoinAnim(GetCoinNum);
+                    MrUIManager.Instance.mrResultPanel.CoinAnim(getCoinNum);
                     break;
             }
             InDisplay();
-            Debug.Log("获得金币：" + GetCoinNum);
+            Debug.Log("获得金币：" + getCoinNum);
             // The CoinAnim calls add the coins to the save before this, so the saved total
             // includes the reward.
             MrGameController.Instance.SaveGameData();
