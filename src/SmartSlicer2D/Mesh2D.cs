@@ -12,7 +12,7 @@ namespace SmartSlicer2D
         void Start()
         {
             // The mesh takes the shape of this object's own collider.
-            PolygonGenerator2D.GenerateMesh(base.gameObject, Polygon.CreateFromCollider(base.gameObject), Vector2.zero);
+            PolygonGenerator2D.GenerateMesh(gameObject, Polygon.CreateFromCollider(gameObject), Vector2.zero);
 
             /// Set material properties to mesh object
             if (material != null)
