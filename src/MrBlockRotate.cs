@@ -7,7 +7,7 @@ public class MrBlockRotate : MonoBehaviour
 {
     public HingeJoint2D hinge;
     public Rigidbody2D rigid;
-    private Vector2 connectTrans;
+    private Vector2 connectPos;
     public float widValue;
     public float force;
     private float percent;
@@ -16,9 +16,9 @@ public class MrBlockRotate : MonoBehaviour
     void Start()
     {
         float selfSize = GetComponent<BoxCollider2D>().size.x * transform.localScale.x;
-        connectTrans =hinge.connectedBody.transform.position;
+        connectPos =hinge.connectedBody.transform.position;
 
-        float connectDis = (new Vector2(transform.position.x, transform.position.y) - new Vector2( connectTrans.x, connectTrans.y)).magnitude;
+        float connectDis = (new Vector2(transform.position.x, transform.position.y) - new Vector2( connectPos.x, connectPos.y)).magnitude;
 
         // Distance from the pivot to the far end of the plank: half its own width plus the
         // distance between the two centres.
@@ -34,7 +34,7 @@ public class MrBlockRotate : MonoBehaviour
         if (collision.gameObject.CompareTag("Bullet"))
         {
             Debug.DrawRay(collision.contacts[0].point, collision.contacts[0].normal, Color.red);
-            float tempDis = (collision.contacts[0].point - connectTrans).magnitude;
+            float tempDis = (collision.contacts[0].point - connectPos).magnitude;
             // percent is the hit's share of the plank length; 0 is at the pivot and 1 is at the
             // far end.
             percent = tempDis / widValue;
